@@ -272,7 +272,7 @@ public class PlayerScript : MonoBehaviour
 
 		if ((playerTeleport.ReadValue<float>() > 0 || teleportButtonDown) && teleportTimer > teleportCooldown) // teleport is ready
 		{
-			teleportDirection = moveDirection.normalized;
+			teleportDirection = moveDirection.normalized * teleportDistance;
 
 			if (playerLongTeleport.ReadValue<float>() > 0)
 			{
