@@ -86,14 +86,12 @@ public static class Game
 		string scene = SceneManager.GetActiveScene().name;
 		string state = $"scene {scene} timer {SettingsScript.gameTimer:F2} cursor {Cursor.visible} easy {SettingsScript.easyMode} aim {SettingsScript.aimAssist}"
 			+ $" locator {SettingsScript.teleportLocator} phone {SettingsScript.playingOnPhone}";
-		if (scene != "MainGame")
-			state += " selected " + (EventSystem.current.currentSelectedGameObject?.name ?? "none");
 		if (scene == "StartMenu")
 			state += string.Concat(new[] { "Easy Mode", "Aim Assist", "Teleport Locator" }.Select(n => $" {n} overlay {GameObject.Find(n + " Disabled").GetComponent<Image>().enabled}"));
 		if (scene == "EndMenu")
 			state += " score " + ScoreScript.gameScore;
 		if (scene != "MainGame")
-			return state;
+			return state + " selected " + (EventSystem.current.currentSelectedGameObject?.name ?? "none");
 		Transform player = GameObject.Find("Player").transform;
 		SwordScript sword = (GameObject.Find("Sword") ?? GameObject.Find("Easy Sword")).GetComponent<SwordScript>();
 		return state + $" player {player.position} facing {(player.rotation.eulerAngles.z + 450) % 360:F0} health {PlayerScript.health} score {ScoreScript.gameScore}"
