@@ -20,12 +20,3 @@ public class WeakspotScript : MonoBehaviour
 		}
 	}
 }
-
-public class EnemyRangedScript : MonoBehaviour
-{
-	// the enemy dies when its weakspot is struck
-	public void CollisionDetected(WeakspotScript weakspot)
-	{
-		Destroy(gameObject);
-	}
-}
